@@ -10,6 +10,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.ExceptionServices;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
@@ -353,26 +354,36 @@ namespace SearchEngine
         public static string ConvertRtfToPlainText(string rtfString)
         {
             string plainText = string.Empty;
+            ExceptionDispatchInfo error = null;
 
             // WPF controls need a single-threaded apartment, so the work runs on a new STA thread
-            // and Join blocks the caller until the closure has set plainText.
+            // and Join blocks the caller until the closure has set plainText; a failure, such as
+            // text that is not RTF, is thrown again on the caller's thread.
             Thread t = new Thread(() =>
             {
-                var richTextBox = new System.Windows.Controls.RichTextBox();
-                var textRange = new TextRange(richTextBox.Document.ContentStart, richTextBox.Document.ContentEnd);
-
-                using (var ms = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(rtfString)))
+                try
                 {
-                    textRange.Load(ms, DataFormats.Rtf);
-                }
+                    var richTextBox = new System.Windows.Controls.RichTextBox();
+                    var textRange = new TextRange(richTextBox.Document.ContentStart, richTextBox.Document.ContentEnd);
 
-                plainText = textRange.Text;
+                    using (var ms = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(rtfString)))
+                    {
+                        textRange.Load(ms, DataFormats.Rtf);
+                    }
+
+                    plainText = textRange.Text;
+                }
+                catch (Exception ex)
+                {
+                    error = ExceptionDispatchInfo.Capture(ex);
+                }
             });
 
             t.SetApartmentState(ApartmentState.STA);
             t.Start();
             t.Join();
 
+            error?.Throw();
             return plainText;
         }
         public static int ConvertStringToInt(string input, int defaultValue = 0)
@@ -422,13 +433,13 @@ namespace SearchEngine
         {
             try
             {
-                // Tạo RichTextBox tạm thời (không cần gắn vào UI)
-                RichTextBox richTextBox = new RichTextBox();
-                richTextBox.Visibility = Visibility.Hidden; // không cần hiển thị thật
-
                 // Chuyển đổi XAML thành document
                 return Application.Current.Dispatcher.Invoke(() =>
                 {
+                    // Tạo RichTextBox tạm thời (không cần gắn vào UI)
+                    RichTextBox richTextBox = new RichTextBox();
+                    richTextBox.Visibility = Visibility.Hidden; // không cần hiển thị thật
+
                     // Runs through Dispatcher.Invoke on the application's UI thread and hands its
                     // string back synchronously; the fragment is wrapped in a FlowDocument root
                     // declaring the WPF namespaces, so it must be block content such as Paragraph

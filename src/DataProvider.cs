@@ -19,7 +19,7 @@ namespace SearchEngine
 
         public static DataTable ExecuteQuery(string query, object[] parameter = null)
         {
-            MySqlConnection con = new MySqlConnection(CONECTION_STRING);
+            using MySqlConnection con = new MySqlConnection(CONECTION_STRING);
             con.Open();
             MySqlCommand cmd = new MySqlCommand(query, con);
 
@@ -51,7 +51,7 @@ namespace SearchEngine
 
         public static bool ExecuteNonQuery(string query, object[] parameter = null)
         {
-            MySqlConnection con = new MySqlConnection(CONECTION_STRING);
+            using MySqlConnection con = new MySqlConnection(CONECTION_STRING);
             con.Open();
             MySqlCommand cmd = new MySqlCommand(query, con);
             if (parameter != null)
@@ -76,7 +76,7 @@ namespace SearchEngine
 
         public static int ExecuteScalar(string query)
         {
-            MySqlConnection con = new MySqlConnection(CONECTION_STRING);
+            using MySqlConnection con = new MySqlConnection(CONECTION_STRING);
             con.Open();
             int data = 0;
             MySqlCommand cmd = new MySqlCommand(query, con);

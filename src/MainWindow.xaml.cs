@@ -66,25 +66,32 @@ namespace SearchEngine
         {
             if (e.Key == Key.Return)
             {
-                // Unboxing needs a selected story: with none, SelectedValue is null and the cast
-                // throws NullReferenceException.
-                var story_id = (int)cmbStories.SelectedValue;
-                string keyword = txbKeyword.Text;
-
-                // LIKE runs over the paragraph HTML in preview, so a keyword can also match tag
-                // text; an empty keyword matches every chapter, and % or _ in the keyword act as
-                // wildcards.
-                var query = "SELECT id, numchap FROM chapters WHERE story_id = @story_id AND preview LIKE @keyword ORDER BY numchap ASC";
-                var chapters = new List<DTO_Chapters>();
-
-                foreach (System.Data.DataRow row in DataProvider.ExecuteQuery(query, new object[] { story_id, "%" + keyword + "%" }).Rows)
+                try
                 {
-                    var chapter = new DTO_Chapters(row);
-                    chapters.Add(chapter);
-                }
+                    // Unboxing needs a selected story: with none, SelectedValue is null and the cast
+                    // throws NullReferenceException, shown below as a message.
+                    var story_id = (int)cmbStories.SelectedValue;
+                    string keyword = txbKeyword.Text;
 
-                dgvChapters.ItemsSource = null;
-                dgvChapters.ItemsSource = chapters;
+                    // LIKE runs over the paragraph HTML in preview, so a keyword can also match tag
+                    // text; an empty keyword matches every chapter, and % or _ in the keyword act as
+                    // wildcards.
+                    var query = "SELECT id, numchap FROM chapters WHERE story_id = @story_id AND preview LIKE @keyword ORDER BY numchap ASC";
+                    var chapters = new List<DTO_Chapters>();
+
+                    foreach (System.Data.DataRow row in DataProvider.ExecuteQuery(query, new object[] { story_id, "%" + keyword + "%" }).Rows)
+                    {
+                        var chapter = new DTO_Chapters(row);
+                        chapters.Add(chapter);
+                    }
+
+                    dgvChapters.ItemsSource = null;
+                    dgvChapters.ItemsSource = chapters;
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show("Error searching chapters: " + ex.Message);
+                }
             }
         }
 

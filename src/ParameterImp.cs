@@ -121,13 +121,13 @@ namespace SearchEngine
                 case DataType.小数:
                     if (!string.IsNullOrEmpty(param.value) && !IsNumberList(param.value))
                         throw new FormatException(param.name);
-                    return sql.Replace("@" + param.name + "@",param.value == "" ? "0": param.value);
+                    return sql.Replace("@" + param.name + "@",string.IsNullOrEmpty(param.value) ? "0": param.value);
                 default:   //字符和日期
                     if ( param.ismutisel )
                     {
                         if (!string.IsNullOrEmpty(param.value) && !QuotedList.IsMatch(param.value))
                             throw new FormatException(param.name);
-                        return sql.Replace("@" + param.name + "@", param.value == "" ? "''" :  param.value);
+                        return sql.Replace("@" + param.name + "@", string.IsNullOrEmpty(param.value) ? "''" :  param.value);
                     }
                     else
                         return sql.Replace("@" + param.name + "@", "'" + (param.value ?? "").Replace("'", "''") + "'");                    

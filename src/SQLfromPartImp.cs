@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Collections.Generic;
 using SearchEngineLib;
 using System.Data;
 
@@ -22,12 +23,14 @@ namespace SearchEngine
             int row = FindTableNoConnectIn();
             if(row != -1)
             {
+                List<int> joined = new List<int> { row };
                 ret =   MakeConnect(row);
-                row = FindTableConnectTo(row);
+                row = FindTableConnectTo(joined);
                 while (row >= 0)
                 {
+                    joined.Add(row);
                     ret = MakeConnect(ret, row);
-                    row = FindTableConnectTo(row);
+                    row = FindTableConnectTo(joined);
                 }
             }
             else
@@ -79,25 +82,27 @@ namespace SearchEngine
             return false;
         }
 
-        private int FindTableConnectTo(int from)
+        private int FindTableConnectTo(List<int> joined)
         {
-            string t = tb.Rows[from]["连接表"].ToString();
-            string a = tb.Rows[from]["连接表别名"].ToString();
-            string t1 = tb.Rows[from]["表"].ToString();
-            string a1 = tb.Rows[from]["表别名"].ToString();
-
-            for (int i = 0; i < tb.Rows.Count; i++)
+            foreach (int from in joined)
             {
-                if (t == tb.Rows[i]["表"].ToString() && a == tb.Rows[i]["表别名"].ToString() &&
-                    tb.Rows[i]["连接表"].ToString() != "" && tb.Rows[i]["连接表别名"].ToString() != "" && i != from)
+                string t = tb.Rows[from]["连接表"].ToString();
+                string a = tb.Rows[from]["连接表别名"].ToString();
+                string t1 = tb.Rows[from]["表"].ToString();
+                string a1 = tb.Rows[from]["表别名"].ToString();
+
+                for (int i = 0; i < tb.Rows.Count; i++)
                 {
-                    return i;
-                }
-               if (t1 == tb.Rows[i]["表"].ToString() && a1 == tb.Rows[i]["表别名"].ToString() &&
-                   tb.Rows[i]["连接表"].ToString() != "" && tb.Rows[i]["连接表别名"].ToString() != "" && i != from)
-                {
-                    if(i > from)
+                    if (t == tb.Rows[i]["表"].ToString() && a == tb.Rows[i]["表别名"].ToString() &&
+                        tb.Rows[i]["连接表"].ToString() != "" && tb.Rows[i]["连接表别名"].ToString() != "" && !joined.Contains(i))
+                    {
                         return i;
+                    }
+                   if (t1 == tb.Rows[i]["表"].ToString() && a1 == tb.Rows[i]["表别名"].ToString() &&
+                       tb.Rows[i]["连接表"].ToString() != "" && tb.Rows[i]["连接表别名"].ToString() != "" && !joined.Contains(i))
+                    {
+                        return i;
+                    }
                 }
             }
             return -1;

@@ -28,7 +28,7 @@ namespace SearchEngine
                 if (t.Rows[i]["公式"].ToString().Trim() != "")
                     ret += t.Rows[i]["公式"].ToString().Trim()+",";
             }
-            thispart = ret.Substring(0, ret.Length - 1);
+            thispart = ret.EndsWith(",") ? ret.Substring(0, ret.Length - 1) : "";
 
             if (p != "" )
                 thispart = thispart +" " + p+ " ";

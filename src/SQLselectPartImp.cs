@@ -35,7 +35,7 @@ namespace SearchEngine
                          ret += "(" + t.Rows[i]["公式"].ToString() + "),";
                 }
             }
-            thispart = ret.Substring(0, ret.Length - 1);
+            thispart = ret.EndsWith(",") ? ret.Substring(0, ret.Length - 1) : ret + "*";
 
             return true;
         }
