@@ -471,11 +471,9 @@ namespace SearchEngine
 
         private static string ExtractPlainTextFromRichTextBox(RichTextBox richTextBox)
         {
-            System.Text.StringBuilder sb = new System.Text.StringBuilder();
             TextRange range = new TextRange(richTextBox.Document.ContentStart, richTextBox.Document.ContentEnd);
-            sb.Append(range.Text);
             // Trim removes outer whitespace, including the line break after the last paragraph.
-            return sb.ToString().Trim();
+            return range.Text.Trim();
         }
 
         public static int getVersionName(string input)

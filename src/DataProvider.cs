@@ -78,11 +78,10 @@ namespace SearchEngine
         {
             using MySqlConnection con = new MySqlConnection(CONECTION_STRING);
             con.Open();
-            int data = 0;
             MySqlCommand cmd = new MySqlCommand(query, con);
             // The unboxing cast needs the first column of the first row to be a 32-bit int; null
             // or any other numeric type, such as a 64-bit count, throws.
-            data = (int)cmd.ExecuteScalar();
+            int data = (int)cmd.ExecuteScalar();
             con.Close();
 
             return data;
